@@ -26,6 +26,18 @@ namespace ai_library.Tests
         }
 
         [Fact]
+        public void OpportunityChangesStateAndMessagesAnotherAgent()
+        {
+            using var scene = new Scene();
+            var a = scene.Agent(0, 0);
+            var b = scene.Agent(1, 0);
+            for (var frame = 0; frame < 500 && a.StateMachine.CurrentState == IdleState<Agent>.Instance; ++frame)
+                a.Update(0.1f);
+            Assert.Same(WanderState<Agent>.Instance, a.StateMachine.CurrentState);
+            Assert.Contains("Agent: " + b.ID + " Received message from: " + a.ID + " Message: Default", scene.Log);
+        }
+
+        [Fact]
         public void FailedMessageOfAnOpportunityIsWrappedUpToEntityException()
         {
             using var scene = new Scene();

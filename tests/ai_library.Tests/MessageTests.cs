@@ -31,6 +31,16 @@ namespace ai_library.Tests
         }
 
         [Fact]
+        public void MessageWithNoDelayArrivesAtOnce()
+        {
+            using var scene = new Scene();
+            var a = scene.Agent(0, 0);
+            var b = scene.Agent(1, 0);
+            MessageDispatcher.Instance.SendMessage(new Message(a.ID, b.ID, MessageTypes.Default));
+            Assert.Contains(Received(b, a, MessageTypes.Default), scene.Log);
+        }
+
+        [Fact]
         public void UnregisteredReceiverOrSenderIsRefused()
         {
             using var scene = new Scene();

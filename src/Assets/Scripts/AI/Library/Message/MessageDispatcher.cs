@@ -54,9 +54,15 @@ namespace ai_library {
 			if (!EntityManager.Instance.IsAgentRegistered(message.SenderId))
 				throw new MessageDispatcherException("Sender Agent ID " + message.SenderId + " not registered with EntityManager");
 			// Delayed delivery
-			if (message.Delay > 0f) {
+			if (message.Delay > CurrentTime) {
 				m_messages.Add(message);
 				m_messages.Sort(new MessageSorter());
+			}
+			// Immediate delivery
+			else {
+				IEntity IEntity;
+				EntityManager.Instance.GetAgentFromKey(message.ReceiverId, out IEntity);
+				IEntity.ProcessMessage(message);
 			}
 		}
 
