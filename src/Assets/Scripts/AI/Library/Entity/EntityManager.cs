@@ -81,5 +81,14 @@ namespace ai_library {
 		}
 
 		#endregion int FindRandomAgent(...)
+
+		#region public void Update(float dt)
+
+		public void Update(float dt) {
+			foreach (var entity in m_entities.Values)
+				entity.Update(dt);
+		}
+
+		#endregion public void Update(float dt)
 	}
 }
