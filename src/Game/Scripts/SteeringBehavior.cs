@@ -71,6 +71,15 @@ namespace ai_library
         /// <summary>Evade behavior weight</summary>
         private float m_weightEvade;
 
+        /// <summary>Interpose behavior weight.</summary>
+        private float m_weightInterpose;
+
+        /// <summary>Hide behavior weight.</summary>
+        private float m_weightHide;
+
+        /// <summary>The two entities to interpose between.</summary>
+        private IEntity m_interposeA, m_interposeB;
+
         /// <summary>Follow path behavior weight.</summary>
         
         private float m_weightFollowPath;
@@ -105,6 +114,8 @@ namespace ai_library
             m_weightWander = 0.05f;
             m_weightPursuit = 0.2f;
             m_weightEvade = 0.4f;
+            m_weightInterpose = 1f;
+            m_weightHide = 1f;
             m_weightFollowPath = 1f;
             m_behaviorFlags = BehaviorType.none;
             m_cellSpaceOn = false;
@@ -353,6 +364,8 @@ namespace ai_library
         public void InterposeOn(Agent a1, Agent a2)
         {
             m_behaviorFlags |= BehaviorType.interpose;
+            m_interposeA = a1;
+            m_interposeB = a2;
         }
 
         /// <summary>
@@ -362,6 +375,7 @@ namespace ai_library
         public void HideOn(Agent a)
         {
             m_behaviorFlags |= BehaviorType.hide;
+            HideTarget = a;
         }
 
         /// <summary>
@@ -372,6 +386,8 @@ namespace ai_library
         public void OffsetPursuitOn(Agent a1, Vector2 offset)
         {
             m_behaviorFlags |= BehaviorType.offset_pursuit;
+            PursuitTarget = a1;
+            m_offset = offset;
         }
 
         /// <summary>
@@ -1034,7 +1050,30 @@ namespace ai_library
         /// <returns>A 2D vector - hide behavior's own steering force for the entity.</returns>
         private Vector2 Hide(IEntity hunter, List<IEntity> obstacles)
         {
-            return Vector2.zero;
+            /*
+             * No obstacle to hide behind: evade the hunter.
+             */
+            if (obstacles.Count == 0)
+                return Evade(hunter);
+
+            /*
+             * The hiding position nearest this entity.
+             */
+            float distToClosest = float.MaxValue;
+            Vector2 bestHidingSpot = Vector2.zero;
+
+            foreach (IEntity obstacle in obstacles)
+            {
+                Vector2 hidingSpot = GetHidingPosition(obstacle.Position, obstacle.BRadius, hunter.Position);
+                float dist = (hidingSpot - m_entity.Position).sqrMagnitude;
+                if (dist < distToClosest)
+                {
+                    distToClosest = dist;
+                    bestHidingSpot = hidingSpot;
+                }
+            }
+
+            return Arrive(bestHidingSpot, Deceleration.fast);
         }
 
         /// <summary>
@@ -1136,6 +1175,16 @@ namespace ai_library
                 steeringForce += OffsetPursuit(PursuitTarget,m_offset) * m_weightOffsetPursuit;
             }
 
+            if (On(BehaviorType.interpose))
+            {
+                steeringForce += Interpose(m_interposeA, m_interposeB) * m_weightInterpose;
+            }
+
+            if (On(BehaviorType.hide) && HideTarget != null)
+            {
+                steeringForce += Hide(HideTarget, EntityManager.Instance.FindObstacles()) * m_weightHide;
+            }
+
             if (On(BehaviorType.follow_path))
             {
                 steeringForce += FollowPath() * m_weightFollowPath;
@@ -1225,6 +1274,22 @@ namespace ai_library
             if (On(BehaviorType.offset_pursuit) )
             {
                 accumulatedSteeringForce = OffsetPursuit(PursuitTarget,m_offset);
+
+                if (!AccumulateForce(ref m_steeringForce, accumulatedSteeringForce))
+                    return m_steeringForce;
+            }
+
+            if (On(BehaviorType.interpose))
+            {
+                accumulatedSteeringForce = Interpose(m_interposeA, m_interposeB) * m_weightInterpose;
+
+                if (!AccumulateForce(ref m_steeringForce, accumulatedSteeringForce))
+                    return m_steeringForce;
+            }
+
+            if (On(BehaviorType.hide) && HideTarget != null)
+            {
+                accumulatedSteeringForce = Hide(HideTarget, EntityManager.Instance.FindObstacles()) * m_weightHide;
 
                 if (!AccumulateForce(ref m_steeringForce, accumulatedSteeringForce))
                     return m_steeringForce;

@@ -82,6 +82,18 @@ namespace ai_library {
 
 		#endregion int FindRandomAgent(...)
 
+		#region public List<IEntity> FindObstacles()
+
+		public List<IEntity> FindObstacles() {
+			var obstacles = new List<IEntity>();
+			foreach (var entity in m_entities.Values)
+				if (entity is Obstacle)
+					obstacles.Add(entity);
+			return obstacles;
+		}
+
+		#endregion public List<IEntity> FindObstacles()
+
 		#region public void Update(float dt)
 
 		public void Update(float dt) {
