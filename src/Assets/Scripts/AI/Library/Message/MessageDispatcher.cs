@@ -69,15 +69,15 @@ namespace ai_library {
 		public void Update(float dt) {
 			// Add time to the clock
 			CurrentTime += dt;
-			// Loop messages in reverse
-			for (var i = m_messages.Count - 1; i >= 0; --i) {
+			// Loop messages in reverse, from the last one left, as processing may queue new ones
+			for (var i = m_messages.Count - 1; i >= 0; i = m_messages.Count - 1) {
 				Message message = m_messages[i];
-				// If it's time to send a message, process and remove it
+				// If it's time to send a message, remove and process it
 				if (message.Delay <= CurrentTime) {
+					m_messages.RemoveAt(i);
 					IEntity IEntity;
 					if (EntityManager.Instance.GetAgentFromKey(message.ReceiverId, out IEntity) && IEntity != null) {
 						IEntity.ProcessMessage(message); // receiver processes message
-						m_messages.RemoveAt(i);
 					}
 					else{
 						throw new MessageDispatcherException("Couldn't find receiver id " + message.ReceiverId + " in EntityManager");
