@@ -27,6 +27,12 @@ namespace ai_library.Tests
                     entity.Update(0.1f);
         }
 
+        /// <summary>An unregistered agent at (x, y) heading along y, its left along -x.</summary>
+        private static Agent Turned(float x, float y)
+        {
+            return (Agent)EntityFactory.Get(EntityTypes.Agent, new Transform { position = new Vector3(x, y, 0), forward = new Vector3(0, 1, 0) });
+        }
+
         private static float Distance(Vector2 a, Vector2 b)
         {
             return (a - b).magnitude;
@@ -89,6 +95,11 @@ namespace ai_library.Tests
             agent.Steering.WanderOn();
             Run(10, agent);
             Assert.True(agent.Velocity.magnitude > 0 && Distance(agent.Position, Vector2.zero) > 0);
+
+            // away from the origin and heading along y, the wander circle still lies ahead
+            var turned = Turned(10, 0);
+            turned.Steering.WanderOn();
+            Assert.True(Vector2.Dot(turned.Steering.Calculate().normalized, turned.Forward) > 0.7f);
         }
 
         [Fact]
@@ -99,6 +110,20 @@ namespace ai_library.Tests
             agent.Steering.OffsetPursuitOn(leader, new Vector2(1, 1));
             Run(300, agent);
             Assert.True(Distance(agent.Position, new Vector2(6, 6)) < 0.5f, "O " + agent.Position.x + "," + agent.Position.y);
+        }
+
+        [Fact]
+        public void OffsetPursuitTurnsItsOffsetWithTheLeaderAndOutlastsPursuitOff()
+        {
+            var leader = Turned(5, 5);
+            var agent = Turned(0, 3);
+            // 2 behind the leader and 1 to its left: the point (4, 3)
+            agent.Steering.OffsetPursuitOn(leader, new Vector2(-2, 1));
+            var force = agent.Steering.Calculate();
+            Assert.True(force.x > 0 && Math.Abs(force.y) < 1e-4f, force.x + "," + force.y);
+
+            agent.Steering.PursuitOff();
+            Assert.Equal(force.x, agent.Steering.Calculate().x, 4);
         }
 
         [Fact]

@@ -382,7 +382,7 @@ namespace ai_library
         /// Turns on offset pursuit behavior.
         /// </summary>
         /// <param name="a1">The agent that pursues.</param>
-        /// <param name="offset">The positional offset in local-space to maintain with the leader.</param>
+        /// <param name="offset">The positional offset in local-space to maintain with the leader (x along its heading, y to its left).</param>
         public void OffsetPursuitOn(Agent a1, Vector2 offset)
         {
             m_behaviorFlags |= BehaviorType.offset_pursuit;
@@ -455,7 +455,9 @@ namespace ai_library
             {
                 m_behaviorFlags ^= BehaviorType.pursuit;
             }
-            PursuitTarget = null;
+            // Offset pursuit follows the same target.
+            if (!On(BehaviorType.offset_pursuit))
+                PursuitTarget = null;
         }
 
         /// <summary>
@@ -897,7 +899,7 @@ namespace ai_library
 
         private Vector2 OffsetPursuit(IEntity leader, Vector2 offset)
         {
-            Vector2 worldOffsetPos = leader.Position + offset;
+            Vector2 worldOffsetPos = leader.Position + leader.Forward * offset.x + leader.Left * offset.y;
             Vector2 toOffset = worldOffsetPos - m_entity.Position;
             float lookAheadTime = toOffset.magnitude / (m_entity.MaxSpeed + leader.Velocity.magnitude);
             return Arrive(worldOffsetPos + leader.Velocity * lookAheadTime, Deceleration.fast);
@@ -936,9 +938,9 @@ namespace ai_library
       m_wanderTarget *= m_wanderRadius;
 
       Vector2 targetLocal = m_wanderTarget + new Vector2(m_wanderDistance, 0);
-      m_entity.Transformation.TransformVector((Vector3)targetLocal);
+      Vector2 targetWorld = m_entity.Position + m_entity.Forward * targetLocal.x + m_entity.Left * targetLocal.y;
 
-      return targetLocal-m_entity.Position;
+      return targetWorld-m_entity.Position;
     
         }
 
