@@ -62,8 +62,8 @@ namespace ai_library {
 
         private void SendMessage(T t) {
             try {
-                var recieverId = EntityManager.Instance.FindRandomAgent(t.ID);
-                var message = new Message(t.ID, recieverId, m_messageType, m_delay);
+                var receiverId = EntityManager.Instance.FindRandomAgent(t.ID);
+                var message = new Message(t.ID, receiverId, m_messageType, m_delay);
                 MessageDispatcher.Instance.SendMessage(message);
             }
             catch (MessageDispatcherException e) {

@@ -19,39 +19,39 @@ namespace ai_library {
 
 		private Dictionary<int, IEntity> m_entities = new Dictionary<int, IEntity>();
 
-		#region RegisterAgent(IEntity IEntity)
+		#region RegisterAgent(IEntity entity)
 
-		public bool RegisterAgent(IEntity IEntity) {
-			if (!m_entities.ContainsKey(IEntity.ID)) {
-				m_entities.Add(IEntity.ID, IEntity);
+		public bool RegisterAgent(IEntity entity) {
+			if (!m_entities.ContainsKey(entity.ID)) {
+				m_entities.Add(entity.ID, entity);
 				return true;
 			}
 			return false;
 		}
 
-		#endregion RegisterAgent(IEntity IEntity)
+		#endregion RegisterAgent(IEntity entity)
 
 		public int EntityCount { get { return m_entities.Count; } }
 
-		#region RemoveAgent(IEntity IEntity)
+		#region RemoveAgent(IEntity entity)
 
-		public bool RemoveAgent(IEntity IEntity) {
-			if (m_entities.ContainsKey(IEntity.ID)) {
-				m_entities.Remove(IEntity.ID);
+		public bool RemoveAgent(IEntity entity) {
+			if (m_entities.ContainsKey(entity.ID)) {
+				m_entities.Remove(entity.ID);
 				return true;
 			}
 			return false;
 		}
 
-		#endregion RemoveAgent(IEntity IEntity)
+		#endregion RemoveAgent(IEntity entity)
 
-		#region public bool IsAgentRegistered(IEntity IEntity)
+		#region public bool IsAgentRegistered(IEntity entity)
 
-		public bool IsAgentRegistered(IEntity IEntity) {
-			return m_entities.ContainsKey(IEntity.ID);
+		public bool IsAgentRegistered(IEntity entity) {
+			return m_entities.ContainsKey(entity.ID);
 		}
 
-		#endregion public bool IsAgentRegistered(IEntity IEntity)
+		#endregion public bool IsAgentRegistered(IEntity entity)
 
 		#region public bool IsAgentRegistered(int id)
 
@@ -62,18 +62,18 @@ namespace ai_library {
 
 		#endregion public bool IsAgentRegistered(int id)
 
-        public bool GetAgentFromKey(int key, out IEntity IEntity)
+        public bool GetAgentFromKey(int key, out IEntity entity)
 		{
-			return m_entities.TryGetValue(key, out IEntity);
+			return m_entities.TryGetValue(key, out entity);
 		}
 
 		#region int FindRandomAgent(...)
 		
-		public int FindRandomAgent(params int[] exludeId) {
+		public int FindRandomAgent(params int[] excludeIds) {
 			var randomId = -1;
 			Dictionary<int, IEntity>.KeyCollection keys = m_entities.Keys;
 			var keyList = new List<int>(keys);
-			foreach (var i in exludeId)
+			foreach (var i in excludeIds)
 				keyList.Remove(i);
 			if (keyList.Count > 0)
 				randomId = keyList[Random.Range(0, keyList.Count)];

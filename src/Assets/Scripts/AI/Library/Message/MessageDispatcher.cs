@@ -60,9 +60,9 @@ namespace ai_library {
 			}
 			// Immediate delivery
 			else {
-				IEntity IEntity;
-				EntityManager.Instance.GetAgentFromKey(message.ReceiverId, out IEntity);
-				IEntity.ProcessMessage(message);
+				IEntity entity;
+				EntityManager.Instance.GetAgentFromKey(message.ReceiverId, out entity);
+				entity.ProcessMessage(message);
 			}
 		}
 
@@ -75,9 +75,9 @@ namespace ai_library {
 				// If it's time to send a message, remove and process it
 				if (message.Delay <= CurrentTime) {
 					m_messages.RemoveAt(i);
-					IEntity IEntity;
-					if (EntityManager.Instance.GetAgentFromKey(message.ReceiverId, out IEntity) && IEntity != null) {
-						IEntity.ProcessMessage(message); // receiver processes message
+					IEntity entity;
+					if (EntityManager.Instance.GetAgentFromKey(message.ReceiverId, out entity) && entity != null) {
+						entity.ProcessMessage(message); // receiver processes message
 					}
 					else{
 						throw new MessageDispatcherException("Couldn't find receiver id " + message.ReceiverId + " in EntityManager");
