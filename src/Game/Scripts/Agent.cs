@@ -74,10 +74,7 @@ namespace ai_library
             /*
              * Set the length of the feelers depending on the speed of the agent.
              */
-            float currentSpeed = Velocity.magnitude;
-            float maxSpeed = MaxSpeed;
-            float currentTime = currentSpeed / maxSpeed * 5;
-            float len = currentTime + 2;
+            float len = Velocity.magnitude / MaxSpeed * 5 + feelerLength;
 
             Feelers.Clear();
             Feelers.Add(Forward * len);

@@ -1034,7 +1034,7 @@ namespace ai_library
         {
 
             Vector2 centerPoint = (entityA.Position + entityB.Position) / 2;
-            float timeToCenter = ((Vector2)m_entity.Position - centerPoint).magnitude / m_entity.MaxSpeed;
+            float timeToCenter = (m_entity.Position - centerPoint).magnitude / m_entity.MaxSpeed;
 
             Vector2 aPos = entityA.Position + entityA.Velocity * timeToCenter;
             Vector2 bPos = entityB.Position + entityB.Velocity * timeToCenter;
@@ -1204,7 +1204,7 @@ namespace ai_library
             /*
              * Accumulator for the steering force.
              */
-            Vector2 accumulatedSteeringForce = Vector2.zero; ;
+            Vector2 accumulatedSteeringForce = Vector2.zero;
 
             /*
              * Take care of wall avoidance first.

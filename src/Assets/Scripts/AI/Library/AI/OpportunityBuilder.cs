@@ -21,9 +21,8 @@ namespace ai_library {
 		public static IOpportunity<T> Build(ConditionTypes conditionType, params ActionTypes[] actionTypes) {
 			try {
 				ICondition<T> condition = ConditionFactory<T>.Get(conditionType);
-				var actionTypesList = new List<ActionTypes>(actionTypes);
 				var actions = new List<IAction<T>>();
-				foreach (var actionType in actionTypesList) {
+				foreach (var actionType in actionTypes) {
 					var action = ActionFactory<T>.Get(actionType);
 					if (action == null)
 						throw new OpportunityBuilderException("Failed to add Action");

@@ -71,8 +71,7 @@ namespace ai_library {
 		
 		public int FindRandomAgent(params int[] excludeIds) {
 			var randomId = -1;
-			Dictionary<int, IEntity>.KeyCollection keys = m_entities.Keys;
-			var keyList = new List<int>(keys);
+			var keyList = new List<int>(m_entities.Keys);
 			foreach (var i in excludeIds)
 				keyList.Remove(i);
 			if (keyList.Count > 0)
