@@ -95,7 +95,7 @@ namespace ai_library
         }
 
         /// <summary>
-        /// Handles messages for this entity; message handling; must be overriden by subclasses.
+        /// Handles messages for this entity through its state machine.
         /// </summary>
         public override bool ProcessMessage(Message m)
         {

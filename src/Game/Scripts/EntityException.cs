@@ -12,7 +12,7 @@ namespace ai_library
         /// <summary>
         /// Overloaded ctor.
         /// </summary>
-        /// <param name="message">The micro-message.</param>
+        /// <param name="message">The message.</param>
         public EntityException(string message)
         {
             this.message = message;

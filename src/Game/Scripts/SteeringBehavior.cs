@@ -83,7 +83,7 @@ namespace ai_library
         /// <summary>Follow path behavior weight.</summary>
         
         private float m_weightFollowPath;
-        /// <summary>Offset from path.</summary>
+        /// <summary>Offset pursuit's offset from its leader.</summary>
         private Vector2 m_offset;
 
         /// <summary>Is space partitioning on or off.</summary>
@@ -381,12 +381,12 @@ namespace ai_library
         /// <summary>
         /// Turns on offset pursuit behavior.
         /// </summary>
-        /// <param name="a1">The agent that pursues.</param>
+        /// <param name="leader">The agent to pursue.</param>
         /// <param name="offset">The positional offset in local-space to maintain with the leader (x along its heading, y to its left).</param>
-        public void OffsetPursuitOn(Agent a1, Vector2 offset)
+        public void OffsetPursuitOn(Agent leader, Vector2 offset)
         {
             m_behaviorFlags |= BehaviorType.offset_pursuit;
-            PursuitTarget = a1;
+            PursuitTarget = leader;
             m_offset = offset;
         }
 
@@ -1028,7 +1028,7 @@ namespace ai_library
         }
 
         /// <summary>
-        /// Gets a point between two entities to interpose as project that predicted collisions have.
+        /// Arrives at the midpoint of two entities, predicted for when this entity could reach it.
         /// </summary>
         private Vector2 Interpose(IEntity entityA, IEntity entityB)
         {

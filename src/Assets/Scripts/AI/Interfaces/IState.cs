@@ -1,6 +1,6 @@
 namespace ai_library {
 
-    // AGENT IState
+    // Agent State
     public interface IState<T> {
         void Enter(T t);
         void Update(T t, float dt);

@@ -1,7 +1,7 @@
 namespace ai_library {
     using UnityEngine;
 
-	// IState Machine
+	// State Machine
 	public interface IStateMachine<T> {
 		IState<T> CurrentState { get; }
 		IState<T> GlobalState { get; }

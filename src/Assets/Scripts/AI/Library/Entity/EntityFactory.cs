@@ -32,9 +32,9 @@ namespace ai_library {
 
 		private readonly static Vector2 Velocity = Vector2.zero;
 
-		public static IEntity Get(EntityTypes entityTypes, Transform transform) {
+		public static IEntity Get(EntityTypes entityType, Transform transform) {
             IEntity entity = null;
-			switch (entityTypes) {
+			switch (entityType) {
 				case EntityTypes.Agent:
 					entity = new Agent(transform, Velocity, Mass, MaxSpeed, MaxForce, MaxTurnRate, BRadius);
 					break;
@@ -44,7 +44,7 @@ namespace ai_library {
 			}
 
 			if (entity == null)
-				throw new EntityFactoryException("AgentType " + entityTypes + " not defined in factory");
+				throw new EntityFactoryException("AgentType " + entityType + " not defined in factory");
 
 			return entity;
 		}
