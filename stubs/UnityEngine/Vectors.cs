@@ -32,6 +32,11 @@ namespace UnityEngine
             this = normalized;
         }
 
+        public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
+        {
+            return vector.magnitude > maxLength ? vector.normalized * maxLength : vector;
+        }
+
         public static float Dot(Vector2 a, Vector2 b)
         {
             return a.x * b.x + a.y * b.y;

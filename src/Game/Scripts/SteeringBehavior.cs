@@ -933,7 +933,7 @@ namespace ai_library
         /// <returns>A 2D vector - wander behavior's own steering force for the entity.</returns>
         private Vector2 Wander()
         {
-      m_wanderTarget += Random.insideUnitCircle;
+      m_wanderTarget += Random.insideUnitCircle * m_wanderJitter;
       m_wanderTarget.Normalize();
       m_wanderTarget *= m_wanderRadius;
 
@@ -1192,7 +1192,7 @@ namespace ai_library
                 steeringForce += FollowPath() * m_weightFollowPath;
             }
 
-            steeringForce = steeringForce.normalized * m_entity.MaxForce;
+            steeringForce = Vector2.ClampMagnitude(steeringForce, m_entity.MaxForce);
 
             return steeringForce;
         }
@@ -1329,7 +1329,7 @@ namespace ai_library
 
                 if (m_steeringForce.magnitude != 0.0)
                 {
-                    m_steeringForce = m_steeringForce.normalized * m_entity.MaxForce;
+                    m_steeringForce = Vector2.ClampMagnitude(m_steeringForce, m_entity.MaxForce);
                     return m_steeringForce;
                 }
 
@@ -1342,7 +1342,7 @@ namespace ai_library
 
                 if (m_steeringForce.magnitude != 0.0)
                 {
-                    m_steeringForce = m_steeringForce.normalized * m_entity.MaxForce;
+                    m_steeringForce = Vector2.ClampMagnitude(m_steeringForce, m_entity.MaxForce);
                     return m_steeringForce;
                 }
 
@@ -1354,7 +1354,7 @@ namespace ai_library
 
                 if (m_steeringForce.magnitude != 0.0)
                 {
-                    m_steeringForce = m_steeringForce.normalized * m_entity.MaxForce;
+                    m_steeringForce = Vector2.ClampMagnitude(m_steeringForce, m_entity.MaxForce);
                     return m_steeringForce;
                 }
 
@@ -1367,7 +1367,7 @@ namespace ai_library
 
                 if (m_steeringForce.magnitude != 0.0)
                 {
-                    m_steeringForce = m_steeringForce.normalized * m_entity.MaxForce;
+                    m_steeringForce = Vector2.ClampMagnitude(m_steeringForce, m_entity.MaxForce);
                     return m_steeringForce;
                 }
 
@@ -1379,7 +1379,7 @@ namespace ai_library
 
                 if (m_steeringForce.magnitude != 0.0)
                 {
-                    m_steeringForce = m_steeringForce.normalized * m_entity.MaxForce;
+                    m_steeringForce = Vector2.ClampMagnitude(m_steeringForce, m_entity.MaxForce);
                     return m_steeringForce;
                 }
 
@@ -1391,7 +1391,7 @@ namespace ai_library
 
                 if (m_steeringForce.magnitude != 0.0)
                 {
-                    m_steeringForce = m_steeringForce.normalized * m_entity.MaxForce;
+                    m_steeringForce = Vector2.ClampMagnitude(m_steeringForce, m_entity.MaxForce);
                     return m_steeringForce;
                 }
 
@@ -1403,7 +1403,7 @@ namespace ai_library
 
                 if (m_steeringForce.magnitude != 0.0)
                 {
-                    m_steeringForce = m_steeringForce.normalized * m_entity.MaxForce;
+                    m_steeringForce = Vector2.ClampMagnitude(m_steeringForce, m_entity.MaxForce);
                     return m_steeringForce;
                 }
 
